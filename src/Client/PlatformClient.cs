@@ -38,9 +38,7 @@ namespace Client.IssueArea.Client
         private string GetLogString(LoggingArgs args, LoggingSettings settings)
         {
             StringBuilder stringBuilder = new StringBuilder();
-            // A zero elapsed time formats as an empty string with "#.###", since that pattern
-            // prints no digits for zero.
-            stringBuilder.AppendFormat("[{0}] [{1}] {2} {3} ({4}) {5} ms", Enum.GetName(typeof(Method), args.RestRequest.Method).ToUpper(), args.RestClient.Options.BaseUrl.Host, args.RestClient.BuildUri(args.RestRequest).AbsolutePath, Enum.GetName(typeof(HttpStatusCode), args.RestResponse.StatusCode), ((int)args.RestResponse.StatusCode).ToString(), args.StopWatch.ElapsedMilliseconds.ToString("#.###"));
+            stringBuilder.AppendFormat("[{0}] [{1}] {2} {3} ({4}) {5} ms", Enum.GetName(typeof(Method), args.RestRequest.Method).ToUpper(), args.RestClient.Options.BaseUrl.Host, args.RestClient.BuildUri(args.RestRequest).AbsolutePath, Enum.GetName(typeof(HttpStatusCode), args.RestResponse.StatusCode), ((int)args.RestResponse.StatusCode).ToString(), args.StopWatch.ElapsedMilliseconds.ToString("0.###"));
             if (args.RestRequest.Method == Method.Get)
             {
                 stringBuilder.AppendFormat(" Content: {0}", (object)args.Content);
