@@ -15,6 +15,9 @@ namespace Clients.General.Extensions
     /// </summary>
     public static class RestClientExtensions
     {
+        /// <summary>
+        /// Runs the request once through RestSharp's Execute.
+        /// </summary>
         public static RestResponse<T> Execute<T>(this RestClient client, RestRequest request, ILogger logger, LoggingSettings settings)
         {
             return Run(client, request, logger, settings, () => client.Execute<T>(request));
