@@ -62,7 +62,7 @@ namespace Client.IssueArea.Client
             // Devices are always addressed over plain HTTP on port 80.
             restClientOptions.BaseUrl = new UriBuilder("http", ipAddress.ToString(), 80).Uri;
             // Half-second limit per call, so an unreachable device fails fast.
-            restClientOptions.MaxTimeout = (int)TimeSpan.FromMilliseconds(500.0).TotalMilliseconds;
+            restClientOptions.MaxTimeout = 500;
             using (RestClient restClient = new RestClient(restClientOptions, null))
             {
                 restClient.UseNewtonsoftJson();
@@ -102,7 +102,7 @@ namespace Client.IssueArea.Client
             RestClientOptions restClientOptions =
                 new RestClientOptions();
             restClientOptions.BaseUrl = new UriBuilder("http", ipAddress.ToString(), 80).Uri;
-            restClientOptions.MaxTimeout = (int)TimeSpan.FromMilliseconds(500.0).TotalMilliseconds;
+            restClientOptions.MaxTimeout = 500;
             using (RestClient restClient = new RestClient(restClientOptions, null))
             {
                 restClient.UseNewtonsoftJson();
