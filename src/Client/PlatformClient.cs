@@ -41,11 +41,11 @@ namespace Client.IssueArea.Client
             stringBuilder.AppendFormat("[{0}] [{1}] {2} {3} ({4}) {5} ms", Enum.GetName(typeof(Method), args.RestRequest.Method).ToUpper(), args.RestClient.Options.BaseUrl.Host, args.RestClient.BuildUri(args.RestRequest).AbsolutePath, Enum.GetName(typeof(HttpStatusCode), args.RestResponse.StatusCode), ((int)args.RestResponse.StatusCode).ToString(), args.StopWatch.ElapsedMilliseconds.ToString("0.###"));
             if (args.RestRequest.Method == Method.Get)
             {
-                stringBuilder.AppendFormat(" Content: {0}", (object)args.Content);
+                stringBuilder.AppendFormat(" Content: {0}", args.Content);
             }
             else
             {
-                stringBuilder.AppendFormat(" Body: {0}", (object)args.Body);
+                stringBuilder.AppendFormat(" Body: {0}", args.Body);
             }
 
             return stringBuilder.ToString();
@@ -63,7 +63,7 @@ namespace Client.IssueArea.Client
             restClientOptions.BaseUrl = new UriBuilder("http", ipAddress.ToString(), 80).Uri;
             // Half-second limit per call, so an unreachable device fails fast.
             restClientOptions.MaxTimeout = 500;
-            using (RestClient restClient = new RestClient(restClientOptions, null))
+            using (RestClient restClient = new RestClient(restClientOptions))
             {
                 restClient.UseNewtonsoftJson();
                 try
@@ -103,7 +103,7 @@ namespace Client.IssueArea.Client
                 new RestClientOptions();
             restClientOptions.BaseUrl = new UriBuilder("http", ipAddress.ToString(), 80).Uri;
             restClientOptions.MaxTimeout = 500;
-            using (RestClient restClient = new RestClient(restClientOptions, null))
+            using (RestClient restClient = new RestClient(restClientOptions))
             {
                 restClient.UseNewtonsoftJson();
                 try
@@ -112,7 +112,7 @@ namespace Client.IssueArea.Client
                     {
                         Resource = PlatformClient.UriInfo,
                         Method = Method.Post
-                    }.AddJsonBody<PlatformParam>(info, "application/json");
+                    }.AddJsonBody(info);
                     // Uses SafeExecute with 5 passed as its third argument, unlike GetInfo.
                     return restClient.SafeExecute(restRequest, this._logger, 5,
                         settings: this._settings);
