@@ -86,10 +86,7 @@ namespace Client.IssueArea.Client
                 }
                 catch (Exception ex)
                 {
-                    var restResponse1 = new RestResponse<PlatformResponse>();
-                    restResponse1.ErrorException = ex;
-                    restResponse1.ErrorMessage = ex.Message;
-                    return restResponse1;
+                    return new RestResponse<PlatformResponse> { ErrorException = ex, ErrorMessage = ex.Message };
                 }
             }
         }
@@ -119,10 +116,7 @@ namespace Client.IssueArea.Client
                 }
                 catch (Exception ex)
                 {
-                    var restResponse1 = new RestResponse();
-                    restResponse1.ErrorException = ex;
-                    restResponse1.ErrorMessage = ex.Message;
-                    return restResponse1;
+                    return new RestResponse { ErrorException = ex, ErrorMessage = ex.Message };
                 }
             }
         }
